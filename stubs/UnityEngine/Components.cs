@@ -48,6 +48,7 @@ namespace UnityEngine
     public static class Physics
     {
         static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         public static void IgnoreCollision(Collider collider1, Collider collider2)
         {
@@ -60,6 +61,30 @@ namespace UnityEngine
             foreach (Rigidbody body in Engine.All<Rigidbody>())
             {
                 body.Move(deltaTime);
+            }
+            List<Collider> colliders = Engine.All<Collider>().Where(c => c.enabled).ToList();
+            HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; ++i)
+            {
+                for (int j = i + 1; j < colliders.Count; ++j)
+                {
+                    (Collider, Collider) pair = (colliders[i], colliders[j]);
+                    if ((colliders[i].transform.position - colliders[j].transform.position).magnitude < colliders[i].radius + colliders[j].radius
+                        && !ignored.Contains(pair) && contacts.Add(pair) && !touching.Contains(pair))
+                    {
+                        Touch(colliders[i], colliders[j]);
+                        Touch(colliders[j], colliders[i]);
+                    }
+                }
+            }
+            touching = contacts;
+        }
+
+        static void Touch(Collider self, Collider other)
+        {
+            foreach (MonoBehaviour behaviour in self.gameObject.components.OfType<MonoBehaviour>().ToList())
+            {
+                behaviour.Call("OnCollisionEnter", new Collision { gameObject = other.gameObject });
             }
         }
     }

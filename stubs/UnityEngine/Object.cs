@@ -194,10 +194,10 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal object Call(string method)
+        internal object Call(string method, params object[] arguments)
         {
             MethodInfo info = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return info?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
+            return info?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, arguments, null);
         }
     }
 
