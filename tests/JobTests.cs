@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -22,15 +21,7 @@ public class JobTests
         Run(3 * Frame);
     }
 
-    static void Run(float seconds, params string[] input)
-    {
-        Engine.SetInput(input.Where(i => i.Contains('=')).Select(i => i.Split('='))
-            .ToDictionary(i => i[0], i => float.Parse(i[1], CultureInfo.InvariantCulture)), input.Contains("key"));
-        for (int i = 0; i < System.Math.Round(seconds / Frame); ++i)
-        {
-            Engine.Step(Frame);
-        }
-    }
+    static void Run(float seconds, params string[] input) => Play.Run(seconds, input);
 
     static List<T> All<T>() where T : Component => Engine.roots.Select(g => g.GetComponent<T>()).Where(c => c).ToList();
     static List<GameObject> Named(string name) => Engine.roots.Where(g => g.name == name).ToList();

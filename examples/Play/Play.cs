@@ -121,6 +121,16 @@ public static class Scenes
 
 public static class Play
 {
+    public static void Run(float seconds, IEnumerable<string> input)
+    {
+        Engine.SetInput(input.Where(w => w.Contains('=')).Select(w => w.Split('='))
+            .ToDictionary(w => w[0], w => float.Parse(w[1], CultureInfo.InvariantCulture)), input.Contains("key"));
+        for (int i = 0; i < System.Math.Round(seconds / Scenes.FrameTime); ++i)
+        {
+            Engine.Step(Scenes.FrameTime);
+        }
+    }
+
     public static void Main()
     {
         Scenes.Register();
@@ -133,13 +143,7 @@ public static class Play
             {
                 continue;
             }
-            Engine.SetInput(words.Skip(1).Where(w => w.Contains('=')).Select(w => w.Split('='))
-                .ToDictionary(w => w[0], w => float.Parse(w[1], CultureInfo.InvariantCulture)), words.Contains("key"));
-            int frames = (int)System.Math.Round(float.Parse(words[0], CultureInfo.InvariantCulture) / Scenes.FrameTime);
-            for (int i = 0; i < frames; ++i)
-            {
-                Engine.Step(Scenes.FrameTime);
-            }
+            Run(float.Parse(words[0], CultureInfo.InvariantCulture), words.Skip(1));
             TextMesh announcer = Engine.roots.Select(g => g.GetComponent<TextMesh>()).FirstOrDefault(t => t != null);
             System.Console.WriteLine($"{Time.time:F2}s {Engine.levelName}: \"{announcer?.text}\"");
             foreach (IGrouping<string, GameObject> group in Engine.roots.GroupBy(g => g.name))
