@@ -34,6 +34,13 @@ public class JobTests
         Run(Frame);
     }
 
+    static Enemy LoneDrone()
+    {
+        Enemy drone = All<Enemy>()[0];
+        drone.transform.position = Vector3.forward * 6;
+        return drone;
+    }
+
     static void Ram(PlayerShip ship)
     {
         Enemy drone = All<Enemy>()[0];
@@ -131,8 +138,7 @@ public class JobTests
     public void BulletHitsDamageADroneAndTheKillLeavesTheShootersGeom()
     {
         Load(1);
-        Enemy drone = All<Enemy>()[0];
-        drone.transform.position = Vector3.forward * 6;
+        Enemy drone = LoneDrone();
         Hit(drone);
         Hit(drone);
         Assert.True(drone);
@@ -251,9 +257,7 @@ public class JobTests
     public void EffectsVanishAfterTheirTime()
     {
         Load(1);
-        Enemy drone = All<Enemy>()[0];
-        drone.transform.position = Vector3.forward * 6;
-        Hit(drone);
+        Hit(LoneDrone());
         Run(4.8f);
         Assert.Single(Named("Spark"));
         Run(0.3f);

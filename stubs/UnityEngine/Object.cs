@@ -20,7 +20,6 @@ namespace UnityEngine
             {
                 o.PointAt(clones);
             }
-            clone.parent = null;
             clone.position = position;
             clone.rotation = rotation;
             return clones[original];
