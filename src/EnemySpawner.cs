@@ -19,6 +19,8 @@ public class EnemySpawner : MonoBehaviour
 	protected IEnumerator Start()
 	{
         instance = this;
+		// Start order is undefined, so wait a frame for the announcer's Start before the first wave.
+		yield return null;
 		while( true )
 		{
 			yield return StartCoroutine( DroneWave() );

@@ -129,7 +129,7 @@ public class JobTests
         Assert.Equal("Swarm 00", announcer.text);
         Assert.Equal(5, All<Enemy>().Count);
         Assert.All(All<Enemy>(), e => Assert.Equal(12, e.transform.position.magnitude, 3));
-        Run(12);
+        Run(12 + Frame);
         Assert.Equal("Swarm 01", announcer.text);
         Assert.Equal(11, All<Enemy>().Count);
     }

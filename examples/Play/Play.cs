@@ -41,9 +41,9 @@ public static class Scenes
         camera.transform.rotation = Quaternion.Euler(90, 0, 0);
         camera.AddComponent<Camera>().orthographicSize = 10;
         camera.AddComponent<CameraController>();
+        Set(Make("Enemy Spawner", Vector3.zero).AddComponent<EnemySpawner>(), "enemy", drone);
         GameObject announcer = Make("Announcer", Vector3.forward * 8);
         Set(announcer.AddComponent<AnnouncerText>(), "text", announcer.AddComponent<TextMesh>(), "animator", announcer.AddComponent<Animator>());
-        Set(Make("Enemy Spawner", Vector3.zero).AddComponent<EnemySpawner>(), "enemy", drone);
         for (int player = 0; player < 2; ++player)
         {
             GameObject ship = Make("Player Ship", new Vector3(6 * player - 3, 0, 0));
