@@ -8,7 +8,7 @@ public class CameraController : MonoBehaviour
     /// <summary>
     /// Pans and zooms toward t over about five seconds, keeping the camera's own height.
     /// </summary>
-    public static void DoomZoon(Transform t)
+    public static void DoomZoom(Transform t)
     {
         instance.StartCoroutine(instance._doomZoom(t));
     }

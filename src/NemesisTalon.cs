@@ -29,7 +29,7 @@ public class NemesisTalon : MonoBehaviour
             Owner.GoPurple();
             Arm.KillingSomeone = true;
             Arm.CurlInKill(p);
-            CameraController.DoomZoon(Arm.FirstJoint);
+            CameraController.DoomZoom(Arm.FirstJoint);
             StartCoroutine(EndGame());
         }
     }
