@@ -45,8 +45,8 @@ public class Nemesis : MonoBehaviour
 
 	protected void Start()
 	{
-	    NemesisTalon[] p = GetComponentsInChildren<NemesisTalon>();
-	    foreach ( NemesisTalon t in p )
+	    NemesisTalon[] talons = GetComponentsInChildren<NemesisTalon>();
+	    foreach ( NemesisTalon t in talons )
 	    {
 	        t.Owner = this;
 	    }
@@ -62,9 +62,9 @@ public class Nemesis : MonoBehaviour
 		                                   1 + Mathf.Cos ( Time.time * 1.2f ) * .09f) * scale;
 	    // playerToSeek must be 0 or 1 to index PlayerShips.
 	    Vector3 target = PlayerShip.PlayerShips[playerToSeek].transform.position;
-	    Vector3 targetNormal = target - transform.position;
+	    Vector3 toTarget = target - transform.position;
 		// The step grows with distance, so the chase is fast from far away and slows as it gets
 		// close.
-		transform.Translate( targetNormal * moveSpeed * Time.deltaTime * speedFactor );
+		transform.Translate( toTarget * moveSpeed * Time.deltaTime * speedFactor );
 	}
 }
