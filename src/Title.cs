@@ -3,7 +3,7 @@ using System.Collections;
 
 public class Title : MonoBehaviour
 {
-	System.Collections.IEnumerator Start ()
+	IEnumerator Start ()
     {
         // The title ignores keys for its first two seconds.
         yield return new WaitForSeconds( 2 );
