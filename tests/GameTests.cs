@@ -5,11 +5,11 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     const float Frame = Scenes.FrameTime;
 
-    static JobTests()
+    static GameTests()
     {
         Scenes.Register();
     }
